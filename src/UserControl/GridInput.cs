@@ -80,7 +80,7 @@ namespace ZENLEREX.Win.UserControl
             {
                 this._GridDataSource = value;
                 if(value == null) return;
-                this._RowEdited = false;
+                ResetEdit();
                 this.Rows.Count = this.Rows.Fixed;
                 this.Rows.Count = this.Rows.Fixed + Math.Max(value.Rows.Count + 1, this.DataRows);
                 for(int c = this.Cols.Fixed; c < this.Cols.Count; c++)
@@ -130,10 +130,17 @@ namespace ZENLEREX.Win.UserControl
 
         public void DelRow(int row)
         {
-            this._RowEdited = false;
+            ResetEdit();
             this.Rows.Remove(row);
             if(this.Rows.Count == this.Rows.Fixed || IsDataRow(this.Rows.Count - 1))
                 this.Rows.Count++;
+        }
+
+        // 放弃当前行的编辑状态：其行将被替换或删除，不再保存
+        private void ResetEdit()
+        {
+            this.EndEdit();
+            this._RowEdited = false;
         }
 
         protected override void OnAfterEdit(int row, int col)

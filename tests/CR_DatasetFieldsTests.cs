@@ -1,0 +1,222 @@
+using System;
+using System.Diagnostics;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using ZENLEREX.Client;
+using ZENLEREX.Client.CR;
+using ZENLEREX.Win.UserControl;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ZENLEREX.Tests
+{
+    /// <summary>
+    /// 数据集字段界面的各项操作：界面按 Program 的方式连接，服务器替身使用临时数据文件。
+    /// </summary>
+    public class CR_DatasetFieldsTests : IDisposable
+    {
+        private string DataFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+        private CR_DatasetFields Form;
+        private GridInput Grid;
+        private int Answered = 0;
+        private Timer Answering = new Timer();
+        private Action<System.Windows.Forms.Form> Answerer;
+
+        public CR_DatasetFieldsTests()
+        {
+            Answering.Interval = 50;
+            Answering.Tick += delegate
+            {
+                System.Windows.Forms.Form modal = Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal);
+                if(modal == null) return;
+                Answered++;
+                Answerer(modal);
+            };
+        }
+
+        public void Dispose()
+        {
+            Answering.Dispose();
+            Form.Dispose();
+            File.Delete(DataFile);
+        }
+
+        #region 辅助
+        // 服务器上已有的字段：数据集 DS01 的 F1..Fcount
+        private void Seed(int count)
+        {
+            string records = "";
+            for(int i = 1; i <= count; i++)
+                records += "<CR_DatasetFields><AutoID>" + i + "</AutoID><ReportModelCode>RM01</ReportModelCode><ReportModelDatasetCode>DS01</ReportModelDatasetCode><FieldCode>F" + i + "</FieldCode><OperationState>0</OperationState></CR_DatasetFields>";
+            File.WriteAllText(DataFile, "<ZENLEREX>" + records + "</ZENLEREX>");
+        }
+
+        private void Open(params string[] more)
+        {
+            if(Form != null) Form.Dispose();
+            Form = Program.Start(DataFile, new string[] { "RM01", "DS01", "订单" }.Concat(more).ToArray());
+            Form.Show();
+            Application.DoEvents();
+            Grid = (GridInput)Form.Controls.Find("gridInputAddRow", true)[0];
+        }
+
+        private string Saved()
+        {
+            return File.Exists(DataFile) ? string.Concat(File.ReadAllLines(DataFile).Select(l => l.Trim())) : "";
+        }
+
+        // 用户在单元格中输入
+        private void Type(int row, string col, string text)
+        {
+            Grid.Row = row;
+            Grid.Col = Grid.Cols[col].Index;
+            Grid.BeginEdit(true);
+            Grid.EditingControl.Text = text;
+        }
+
+        private void Click(string tag)
+        {
+            ToolBarButton button = Form.toolBarBase.Buttons.Cast<ToolBarButton>().First(b => (string)b.Tag == tag);
+            typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form.toolBarBase, new object[] { new ToolBarButtonClickEventArgs(button) });
+        }
+
+        // 此后出现的每个模态窗口都交给 answer
+        private void Answer(Action<System.Windows.Forms.Form> answer)
+        {
+            Answerer = answer;
+            Answering.Start();
+        }
+        #endregion
+
+        [Fact]
+        public void Open_ListsTheDatasetFieldsLaidOutByStyle()
+        {
+            Seed(2);
+            Open();
+            Assert.EndsWith("->[数据集编码：DS01,数据集名称：订单]", Form.Text);
+            Assert.Equal("字段编码", Grid.Cols["FieldCode"].Caption);
+            Assert.False(Grid.Cols["AutoID"].Visible);
+            Assert.Equal(new object[] { "F1", "F2", null }, new object[] { Grid[1, "FieldCode"], Grid[2, "FieldCode"], Grid[3, "FieldCode"] });
+            Assert.Equal(1 + 8, Grid.Rows.Count);
+            // 代码填入的值不是编辑：离开这些行不保存
+            Grid.Row = 2;
+            Grid.Row = 3;
+            Assert.Equal(2, Grid.AvailabilityDataRows);
+            Assert.DoesNotContain("<AutoID>3", Saved());
+        }
+
+        [Fact]
+        public void Add_SavesTheRowWhenTheCursorLeavesIt()
+        {
+            Seed(7);
+            Open();
+            Type(8, "FieldCode", "NEW");
+            Grid.Row = 1;
+            Assert.Equal(1 + 9, Grid.Rows.Count);
+            Assert.Equal("8", Grid[8, "AutoID"]);
+            Assert.Contains("<AutoID>8</AutoID><ReportModelCode>RM01</ReportModelCode><ReportModelDatasetCode>DS01</ReportModelDatasetCode><FieldCode>NEW</FieldCode>", Saved());
+        }
+
+        [Fact]
+        public void Edit_UpdatesTheRecord_AndAWrongStateKeepsTheCursorOnIt()
+        {
+            Seed(2);
+            Open();
+            Type(1, "FieldName", "名称");
+            Grid.Row = 2;
+            Assert.Contains("<FieldCode>F1</FieldCode><FieldName>名称</FieldName>", Saved());
+
+            Answer(f => ((Button)f.AcceptButton).PerformClick());
+            Type(2, "OperationState", "9");
+            Grid.Row = 3;
+            Assert.Equal(1, Answered);
+            Assert.Equal(2, Grid.Row);
+            Assert.Equal(Grid.Cols["OperationState"].Index, Grid.Col);
+            Assert.DoesNotContain("<OperationState>9", Saved());
+        }
+
+        [Fact]
+        public void Delete_RemovesSavedRecordsFromTheServer_AndUnsavedRowsFromTheGrid()
+        {
+            Seed(2);
+            Open();
+            Grid.Row = 1;
+            Click("DelButton");
+            Assert.Equal("F2", Grid[1, "FieldCode"]);
+            Assert.DoesNotContain("<FieldCode>F1", Saved());
+
+            Type(2, "FieldCode", "UNSAVED");
+            Click("DelButton");
+            Assert.Equal(1, Grid.AvailabilityDataRows);
+            Assert.DoesNotContain("UNSAVED", Saved());
+        }
+
+        [Fact]
+        public void Auto_ReplacesTheFieldsWithTheDatasetColumns_OnlyWhenThereIsADataset()
+        {
+            Seed(1);
+            Open();
+            Click("AutoButton");
+            Assert.Equal("F1", Grid[1, "FieldCode"]);
+
+            string dataset = Path.GetTempFileName();
+            File.WriteAllText(dataset, "<Orders><Order><OrderNo>1</OrderNo><Customer>A</Customer></Order></Orders>");
+            Open(dataset);
+            Answer(f => ((Button)f.CancelButton).PerformClick());
+            Click("AutoButton");
+            Assert.Equal("F1", Grid[1, "FieldCode"]);
+            Answer(f => ((Button)f.AcceptButton).PerformClick());
+            Click("AutoButton");
+            Assert.Equal(new object[] { "OrderNo", "Customer", "String" }, new object[] { Grid[1, "FieldCode"], Grid[2, "FieldCode"], Grid[1, "FieldType"] });
+            Assert.Equal(2, Grid.AvailabilityDataRows);
+            Assert.DoesNotContain("<FieldCode>F1", Saved());
+            Assert.Contains("<FieldCode>Customer</FieldCode>", Saved());
+        }
+
+        [Fact]
+        public void PrintPreview_ShowsTheRowsOnAsManyPagesAsTheyNeed()
+        {
+            Seed(100);
+            Open();
+            PrintDocument document = null;
+            Answer(f => { document = ((PrintPreviewDialog)f).Document; f.Close(); });
+            Click("PrintViewButton");
+            PreviewPrintController pages = new PreviewPrintController();
+            document.PrintController = pages;
+            document.Print();
+            Assert.InRange(pages.GetPreviewPageInfo().Length, 2, 4);
+        }
+
+        [Fact]
+        public void Help_F1OpensTheScreensHelpPage()
+        {
+            string given = Path.GetTempFileName(), viewer = given + ".sh";
+            File.WriteAllText(viewer, "#!/bin/sh\necho \"$@\" > " + given + "\n");
+            Process.Start("chmod", "+x " + viewer).WaitForExit();
+            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
+            Open();
+            Process.Start("xdotool", "key F1").WaitForExit();
+            for(int i = 0; i < 100 && new FileInfo(given).Length == 0; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+            Assert.EndsWith("Help/CR_DatasetFields.htm\n", File.ReadAllText(given));
+            Assert.True(File.Exists(File.ReadAllText(given).Trim()));
+        }
+
+        [Fact]
+        public void Exit_SavesTheRowBeingEditedAndCloses()
+        {
+            Open();
+            Type(1, "FieldCode", "LAST");
+            Click("ExitButton");
+            Assert.Contains("<FieldCode>LAST</FieldCode>", Saved());
+            Assert.True(Form.IsDisposed);
+        }
+    }
+}
