@@ -118,6 +118,10 @@ namespace ZENLEREX.Tests
             Grid.Row = 1;
             Assert.Equal(1 + 9, Grid.Rows.Count);
             Assert.Equal("8", Grid[8, "AutoID"]);
+            // 未编辑的行离开时不保存
+            Grid.Row = 9;
+            Grid.Row = 1;
+            Assert.DoesNotContain("<AutoID>9", Saved());
             Assert.Contains("<AutoID>8</AutoID><ReportModelCode>RM01</ReportModelCode><ReportModelDatasetCode>DS01</ReportModelDatasetCode><FieldCode>NEW</FieldCode>", Saved());
         }
 
@@ -142,17 +146,23 @@ namespace ZENLEREX.Tests
         [Fact]
         public void Delete_RemovesSavedRecordsFromTheServer_AndUnsavedRowsFromTheGrid()
         {
-            Seed(2);
+            Seed(7);
             Open();
             Grid.Row = 1;
             Click("DelButton");
             Assert.Equal("F2", Grid[1, "FieldCode"]);
             Assert.DoesNotContain("<FieldCode>F1", Saved());
 
-            Type(2, "FieldCode", "UNSAVED");
+            Type(7, "FieldCode", "UNSAVED");
             Click("DelButton");
-            Assert.Equal(1, Grid.AvailabilityDataRows);
+            Assert.Equal(6, Grid.AvailabilityDataRows);
             Assert.DoesNotContain("UNSAVED", Saved());
+
+            // 删去唯一的空行后补回一个
+            Grid.Row = 7;
+            Click("DelButton");
+            Assert.Equal(1 + 7, Grid.Rows.Count);
+            Assert.Null(Grid[7, "FieldCode"]);
         }
 
         [Fact]
