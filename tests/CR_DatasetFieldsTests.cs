@@ -23,6 +23,8 @@ namespace ZENLEREX.Tests
         private CR_DatasetFields Form;
         private GridInput Grid;
         private int Answered = 0;
+        // cups-pdf 把打印输出写在这里
+        private string Pdf = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
         private Timer Answering = new Timer();
         private Action<System.Windows.Forms.Form> Answerer;
 
@@ -62,6 +64,11 @@ namespace ZENLEREX.Tests
             Form.Show();
             Application.DoEvents();
             Grid = (GridInput)Form.Controls.Find("gridInputAddRow", true)[0];
+        }
+
+        private string[] Pdfs()
+        {
+            return Directory.Exists(Pdf) ? Directory.GetFiles(Pdf) : new string[0];
         }
 
         private string Saved()
@@ -199,6 +206,31 @@ namespace ZENLEREX.Tests
             document.PrintController = pages;
             document.Print();
             Assert.InRange(pages.GetPreviewPageInfo().Length, 2, 4);
+        }
+
+        [Fact]
+        public void PrintSetupAndPrint_SendTheGridToThePrinter()
+        {
+            Seed(1);
+            Open();
+            string[] printed = Pdfs();
+            Answer(f => { if(f is PrintPreviewDialog) f.Close(); else ((Button)f.AcceptButton).PerformClick(); });
+            Click("PrintSetButton");
+            Click("PrintViewButton");
+            Click("PrintButton");
+            Assert.Equal(3, Answered);
+            string text = "";
+            for(int i = 0; i < 300 && !text.Contains("F1"); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                foreach(string pdf in Pdfs().Except(printed))
+                {
+                    Process pdftotext = Process.Start(new ProcessStartInfo("pdftotext", pdf + " -") { RedirectStandardOutput = true, UseShellExecute = false });
+                    text = pdftotext.StandardOutput.ReadToEnd();
+                }
+            }
+            Assert.Contains("字段编码", text);
+            Assert.Contains("F1", text);
         }
 
         [Fact]

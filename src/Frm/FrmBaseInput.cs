@@ -98,8 +98,10 @@ namespace ZENLEREX.Win.Frm
         {
             PrintDialog dialog = new PrintDialog();
             dialog.Document = GetPrintDocument(InputControlsStylesCode, grid);
-            if(dialog.ShowDialog(this) == DialogResult.OK)
-                dialog.Document.Print();
+            if(dialog.ShowDialog(this) != DialogResult.OK) return;
+            // 预览换用了预览控制器（Mono 预览后不还原），打印时用标准控制器
+            dialog.Document.PrintController = new StandardPrintController();
+            dialog.Document.Print();
         }
 
         private void PrintDocument_BeginPrint(object sender, PrintEventArgs e)
@@ -115,19 +117,19 @@ namespace ZENLEREX.Win.Frm
             float height = this.Font.GetHeight(e.Graphics) + 4;
             float y = e.MarginBounds.Top;
             e.Graphics.DrawString(this.Text, this.Font, Brushes.Black, e.MarginBounds.Left, y);
-            PrintGridRow(e, 0, y += height, height);
+            PrintGridRow(e, 0, y += height);
             while(PrintRows.Count > 0 && y + 2 * height <= e.MarginBounds.Bottom)
-                PrintGridRow(e, (int)PrintRows.Dequeue(), y += height, height);
+                PrintGridRow(e, (int)PrintRows.Dequeue(), y += height);
             e.HasMorePages = PrintRows.Count > 0;
         }
 
-        private void PrintGridRow(PrintPageEventArgs e, int row, float y, float height)
+        private void PrintGridRow(PrintPageEventArgs e, int row, float y)
         {
             float x = e.MarginBounds.Left;
             for(int c = PrintGrid.Cols.Fixed; c < PrintGrid.Cols.Count; c++)
             {
                 if(!PrintGrid.Cols[c].Visible) continue;
-                e.Graphics.DrawString(Convert.ToString(PrintGrid[row, c]), this.Font, Brushes.Black, new RectangleF(x, y, PrintGrid.Cols[c].Width, height));
+                e.Graphics.DrawString(Convert.ToString(PrintGrid[row, c]), this.Font, Brushes.Black, x, y);
                 x += PrintGrid.Cols[c].Width;
             }
         }
