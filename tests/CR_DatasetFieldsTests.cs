@@ -241,12 +241,25 @@ namespace ZENLEREX.Tests
             Process.Start("chmod", "+x " + viewer).WaitForExit();
             Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
             Open();
-            Process.Start("xdotool", "key F1").WaitForExit();
-            for(int i = 0; i < 100 && new FileInfo(given).Length == 0; i++)
+            // 界面在程序的消息循环中运行（同 Program.Main）：在编辑中的单元格里按 F1，帮助页打开后关闭界面
+            int ticks = 0;
+            Timer keys = new Timer();
+            keys.Interval = 50;
+            keys.Tick += delegate
             {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(50);
-            }
+                if(++ticks == 1)
+                {
+                    Type(1, "FieldCode", "X");
+                    Process.Start("xdotool", "key F1").WaitForExit();
+                }
+                else if(ticks > 100 || new FileInfo(given).Length > 0)
+                {
+                    keys.Stop();
+                    Form.Close();
+                }
+            };
+            keys.Start();
+            Application.Run(Form);
             Assert.EndsWith("Help/CR_DatasetFields.htm\n", File.ReadAllText(given));
             Assert.True(File.Exists(File.ReadAllText(given).Trim()));
         }

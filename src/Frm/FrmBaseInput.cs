@@ -19,13 +19,6 @@ namespace ZENLEREX.Win.Frm
         public bool StateExplain { get; set; }
         #endregion
 
-        #region 构造函数
-        public FrmBaseInput()
-        {
-            this.KeyPreview = true;
-        }
-        #endregion
-
         #region 输入初始化
         /// <summary>
         /// 读取外观 Styles\编码.xml（每个网格一个表，以网格名命名），布局窗体上的每个 GridInput。
@@ -54,11 +47,13 @@ namespace ZENLEREX.Win.Frm
         #endregion
 
         #region 帮助
-        protected override void OnKeyDown(KeyEventArgs e)
+        // 焦点在任何控件上（包括正在编辑的单元格）按 F1 都打开本界面的帮助页
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            base.OnKeyDown(e);
-            if(e.KeyCode == Keys.F1)
-                Help.ShowHelp(this, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help", this.Name + ".htm"));
+            if(keyData != Keys.F1)
+                return base.ProcessCmdKey(ref msg, keyData);
+            Help.ShowHelp(this, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help", this.Name + ".htm"));
+            return true;
         }
         #endregion
 
