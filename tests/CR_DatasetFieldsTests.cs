@@ -225,7 +225,7 @@ namespace ZENLEREX.Tests
                 System.Threading.Thread.Sleep(100);
                 foreach(string pdf in Pdfs().Except(printed))
                 {
-                    Process pdftotext = Process.Start(new ProcessStartInfo("pdftotext", pdf + " -") { RedirectStandardOutput = true, UseShellExecute = false });
+                    Process pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-enc UTF-8 " + pdf + " -") { RedirectStandardOutput = true, StandardOutputEncoding = System.Text.Encoding.UTF8, UseShellExecute = false });
                     text = pdftotext.StandardOutput.ReadToEnd();
                 }
             }
