@@ -91,8 +91,9 @@ namespace ZENLEREX.WebService
         private ArrayList DatasetRows(DataTable condition)
         {
             ArrayList rows = new ArrayList();
+            string model = Value(condition, "ReportModelCode"), dataset = Value(condition, "ReportModelDatasetCode");
             foreach(DataRow row in _Fields.Rows)
-                if(row["ReportModelCode"].ToString() == Value(condition, "ReportModelCode") && row["ReportModelDatasetCode"].ToString() == Value(condition, "ReportModelDatasetCode"))
+                if(row["ReportModelCode"].ToString() == model && row["ReportModelDatasetCode"].ToString() == dataset)
                     rows.Add(row);
             return rows;
         }
