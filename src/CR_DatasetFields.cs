@@ -416,7 +416,7 @@ namespace ZENLEREX.Client.CR
             }
             else
             {
-                MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim().ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
         }
@@ -492,7 +492,7 @@ namespace ZENLEREX.Client.CR
             }
             else
             {
-                MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim().ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -564,7 +564,7 @@ namespace ZENLEREX.Client.CR
                 }
                 else
                 {
-                    MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim().ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
             }
@@ -580,8 +580,8 @@ namespace ZENLEREX.Client.CR
                 }
                 else
                 {
-                    MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim().ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    ErrorCode = OperationResult.Tables["Exception"].Rows[0]["Code"].ToString().Trim().ToString();
+                    MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    ErrorCode = OperationResult.Tables["Exception"].Rows[0]["Code"].ToString().Trim();
                     return false;
                 }
             }
@@ -616,7 +616,7 @@ namespace ZENLEREX.Client.CR
                 }
                 else
                 {
-                    MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim().ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageWindow.Show(OperationResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
